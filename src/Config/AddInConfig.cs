@@ -284,7 +284,7 @@ namespace SoldeRa.Config
 
             string star_xml_txt = http_request.requestPage(out response, url, this.pg_username, this.pg_password);
 
-            ret = this.getPropValue(star_xml_txt, "value");
+            ret = getPropValue(star_xml_txt, "value");
 
             if (response == HttpRequest.Responses.Success)
             {
@@ -299,7 +299,7 @@ namespace SoldeRa.Config
         /// two double quotes. For example, &lt;projectorkey value="AB12" /&gt; with key "value"
         /// gives AB12. Returns null if the key or either quote is missing.
         /// </summary>
-        private string getPropValue(string data, string key)
+        internal static string getPropValue(string data, string key)
         {
             string ret = null;
 

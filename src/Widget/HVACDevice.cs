@@ -313,7 +313,7 @@ namespace SoldeRa.Widget
         /// <summary>
         /// Mode ids: 1 heat, 2 cool, 3 heat/cool, 4 ventilation. Any other id gives Off.
         /// </summary>
-        private HVACMode createMode(int mode_id)
+        public HVACMode createMode(int mode_id)
         {
             HVACMode ret = null;
             

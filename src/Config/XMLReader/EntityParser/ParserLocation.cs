@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SoldeRa.Comms.Packet;
 using Microsoft.MediaCenter.UI;
 using SoldeRa.Widget;
 using SoldeRa.Markup;

@@ -1,4 +1,3 @@
-using SoldeRa.Comms.Packet;
 using Microsoft.MediaCenter.UI;
 using SoldeRa.Widget;
 using SoldeRa.Markup;

@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Threading;
+using SoldeRa.Communication;
+using SoldeRa.Config;
+using SoldeRa.Markup;
+using SoldeRa.Widget;
+using Xunit;
+
+namespace SoldeRa.Tests
+{
+    /// <summary>
+    /// The main add-in's link to the gateway and its project.
+    /// </summary>
+    public class MainTests
+    {
+        [Fact]
+        public void RemoteProjectBecomesCrossLinkedMenus()
+        {
+            using (MainRun run = new MainRun())
+            {
+                CategoryItem locations = run.page<CategoryItem>("Locations");
+                CategoryItem function_groups = run.page<CategoryItem>("FunctionGroups");
+                Assert.Equal("resx://SoldeRa/SoldeRa.Resources/MainPage", LaunchMain.s_session.Page);
+
+                MainRun.waitFor(() => function_groups.ArrayMenu.Count == 2);
+                Assert.Equal(3, locations.ArrayMenu.Count);
+                LocationMenu kids_room = (LocationMenu)locations.ArrayMenu[1];
+                Assert.Equal("Kid's Room", kids_room.Name);
+                Assert.Equal(3, kids_room.ArraySub.Count);
+                Assert.Equal(4, ((FunctionMenu)function_groups.ArrayMenu[0]).ArraySub.Count);
+            }
+        }
+
+        [Fact]
+        public void LocalProjectIsReadWhenNotReadRemotely()
+        {
+            using (MainRun run = new MainRun(remote_project: false))
+            {
+                File.WriteAllText(run.folder + AddInConfig.file_project, "<Locations><Location id=\"4\" Name=\"Garage\" /></Locations>");
+                CategoryItem locations = run.page<CategoryItem>("Locations");
+
+                MainRun.waitFor(() => locations.ArrayMenu.Count == 1);
+                Assert.Equal("Garage", ((LocationMenu)locations.ArrayMenu[0]).Name);
+                Assert.False(run.gatewayReceived("<project-file-request/>"));
+            }
+        }
+
+        [Fact]
+        public void CommandsAreServedOnlyAfterAuthentication()
+        {
+            using (MainRun run = new MainRun())
+            {
+                run.waitForAuth();
+                run.main.protocol.setUserSystemIOReal(3, 21.5, 1);
+                MainRun.waitFor(() => run.gatewayReceived("cbusSetUserSystemIOReal"));
+
+                // A value shown by a system IO widget is the one the gateway stored.
+                SystemIOReal usio = new SystemIOReal();
+                usio.usio_var = 3;
+                run.main.widget_list.SystemIO.addDevice(usio);
+                run.main.widget_list.setProtocol(run.main.protocol);
+                usio.getStatus();
+                MainRun.waitFor(() => usio.Value == "21.50");
+            }
+
+            using (MainRun run = new MainRun(password: "wrong"))
+            {
+                MainRun.waitFor(() => run.gatewayReceived("<project-file-request/>"));
+                Thread.Sleep(500);
+                Assert.False(run.gatewayReceived("<cbus_auth_cmd"));
+                Assert.Equal(0, run.page<CategoryItem>("Locations").ArrayMenu.Count);
+            }
+        }
+
+        [Fact]
+        public void KeepAlivesShowTheLinkAndTheGatewayTime()
+        {
+            using (MainRun run = new MainRun())
+            {
+                CommStatus comm_status = run.page<CommStatus>("CommStatus");
+                XMLTimeHandler time = run.page<XMLTimeHandler>("Time");
+
+                MainRun.waitFor(() => comm_status.GotKeepAlive);
+                Assert.Matches(new Regex("^[0-2][0-9]:[0-5][0-9]$"), time.Time);
+                Assert.False(comm_status.IsCBusNotConnected);
+            }
+        }
+
+        [Fact]
+        public void LinkIsRebuiltWhenKeepAlivesStop()
+        {
+            using (MainRun run = new MainRun(keepalive_secs: 0, timeout_secs: 1))
+            {
+                MainRun.waitFor(() => run.gateway.Connections >= 2);
+                MainRun.waitFor(() => run.gatewayReceived("<project-file-request/>") && run.page<CategoryItem>("Locations").ArrayMenu.Count == 3);
+                Assert.False(run.page<CommStatus>("CommStatus").GotKeepAlive);
+            }
+        }
+    }
+}

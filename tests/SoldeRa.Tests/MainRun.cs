@@ -41,6 +41,16 @@ namespace SoldeRa.Tests
             return (T)LaunchMain.s_session.Properties[key];
         }
 
+        /// <summary>
+        /// Adds a device that a caller made to one of the program's widgets, and hands the
+        /// widgets the program's protocol.
+        /// </summary>
+        public void join(SoldeRa.Widget.AbstractWidget widget, object device)
+        {
+            widget.addDevice(device);
+            main.widget_list.setProtocol(main.protocol);
+        }
+
         public bool gatewayReceived(string text)
         {
             return Array.Exists(gateway.received(), message => message.Contains(text));

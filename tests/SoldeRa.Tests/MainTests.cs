@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading;
 using SoldeRa.Communication;
+using SoldeRa.Communication.Protocol;
 using SoldeRa.Config;
 using SoldeRa.Markup;
 using SoldeRa.Widget;
@@ -71,6 +73,43 @@ namespace SoldeRa.Tests
                 Thread.Sleep(500);
                 Assert.False(run.gatewayReceived("<cbus_auth_cmd"));
                 Assert.Equal(0, run.page<CategoryItem>("Locations").ArrayMenu.Count);
+            }
+        }
+
+        [Fact]
+        public void EveryProtocolCommandReachesTheGateway()
+        {
+            using (MainRun run = new MainRun())
+            {
+                run.waitForAuth();
+                GenericProtocol protocol = run.main.protocol;
+                protocol.getLevels("0x38");
+                protocol.pulse(0x38, 254, 7, 255, 0, 1, 0);
+                protocol.getTriggerStates();
+                protocol.setScene(0xca, 2);
+                protocol.nudgeScene(0xca, 2, 10);
+                protocol.setHVACMode(254, 1, 2, 1, 3, 5632, 0x50, 0, 42);
+                protocol.setZoneGroup(254, 1, 1);
+                protocol.getSecurityArmedStatus();
+                protocol.getSecurityStatuses();
+                protocol.getSecurityZoneStates(new List<int> { 1, 16 });
+                protocol.emulateSecurityKeypad(254, "5");
+                protocol.armSecuritySystem(254, "away");
+                protocol.setUserSystemIOInt(1, 4, 1);
+                protocol.getUserSystemIOInt(1, 1);
+                protocol.setUserSystemIOStr(2, "a & b", 1);
+                protocol.getUserSystemIOStr(2, 1);
+                protocol.setUserSystemIOBool(4, true, 1);
+                protocol.getUserSystemIOBool(4, 1);
+
+                MainRun.waitFor(() => run.gatewayReceived("cbusGetUserSystemIOBool"));
+                foreach (string command in new[] { "cbusGetLevel", "cbusPulse", "cbusGetTriggerStates", "cbusSetScene", "cbusNudgeScene",
+                    "cbusSetHVACMode", "cbusSetZoneGroup", "cbusSecGetArmedStatus", "cbusSecGetStatuses",
+                    "zone_number=\"0x1,0x10\"", "cbusSecEmulateKeypad", "cbusSecArmSystem", "cbusSetUserSystemIOInt",
+                    "cbusGetUserSystemIOInt", "value=\"a &amp; b\"", "cbusGetUserSystemIOStr", "cbusSetUserSystemIOBool" })
+                {
+                    Assert.True(run.gatewayReceived(command), command);
+                }
             }
         }
 

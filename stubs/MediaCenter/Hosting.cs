@@ -1,7 +1,12 @@
 // Stand-in for the media-center host's add-in API (Microsoft.MediaCenter.Hosting): a plain
-// stand-in that renders nothing. Pages and closes are printed and kept for a caller to read.
+// stand-in that renders nothing. Pages and closes are printed and kept for a caller to read. A
+// page is loaded from its resx:// uri as the host does: one that is missing, is not MCML with a UI
+// of that name, or lacks a required property, is refused.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+using Microsoft.MediaCenter.UI;
 
 namespace Microsoft.MediaCenter.Hosting
 {
@@ -54,7 +59,22 @@ namespace Microsoft.MediaCenter.Hosting
 
         public void GoToPage(string source, IDictionary<string, object> properties)
         {
-            Console.WriteLine("[host] page " + source + " (" + string.Join(", ", properties.Keys) + ")");
+            string name = source.Substring(source.LastIndexOf('/') + 1);
+            XmlDocument page = new XmlDocument();
+            page.Load(new MemoryStream((byte[])Resx.load(source)));
+            XmlElement ui = (XmlElement)page.SelectSingleNode("/*[local-name()='Mcml']/*[local-name()='UI'][@Name='" + name + "']");
+            if (ui == null)
+            {
+                throw new InvalidDataException(source + " is not MCML with a UI named " + name);
+            }
+            foreach (XmlElement property in ui.SelectNodes("*[local-name()='Properties']/*[@*='$Required']"))
+            {
+                if (!properties.ContainsKey(property.GetAttribute("Name")))
+                {
+                    throw new ArgumentException(source + " requires the property " + property.GetAttribute("Name"));
+                }
+            }
+            Console.WriteLine("[host] page " + source + " loaded: UI " + name + " (" + string.Join(", ", properties.Keys) + ")");
             Page = source;
             Properties = properties;
         }

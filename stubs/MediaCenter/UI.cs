@@ -1,8 +1,11 @@
 // Stand-in for the media-center host's UI API (Microsoft.MediaCenter.UI): a plain stand-in that
-// renders nothing. Change notices go to a public event, deferred calls run at once.
+// renders nothing. Change notices go to a public event, deferred calls run at once. A resx://
+// picture is looked up in its assembly's resources as the host does: a missing one throws.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Reflection;
+using System.Resources;
 
 namespace Microsoft.MediaCenter.UI
 {
@@ -78,12 +81,16 @@ namespace Microsoft.MediaCenter.UI
     }
 
     /// <summary>
-    /// Keeps the uri of the picture; nothing is loaded.
+    /// Keeps the uri of the picture. A resx:// picture must be in its assembly's resources.
     /// </summary>
     public class Image
     {
         public Image(string uri)
         {
+            if (uri.StartsWith(Resx.Scheme))
+            {
+                Resx.load(uri);
+            }
             Uri = uri;
         }
 
@@ -100,6 +107,30 @@ namespace Microsoft.MediaCenter.UI
         public static void DeferredInvoke(DeferredHandler handler)
         {
             handler(null);
+        }
+    }
+
+    /// <summary>
+    /// Resolves resx://ASSEMBLY/CONTAINER/NAME to the resource NAME of the container CONTAINER in
+    /// the assembly ASSEMBLY, as the host does; throws when any of them is missing.
+    /// </summary>
+    internal static class Resx
+    {
+        public const string Scheme = "resx://";
+
+        public static object load(string uri)
+        {
+            string[] parts = uri.StartsWith(Scheme) ? uri.Substring(Scheme.Length).Split('/') : new string[0];
+            if (parts.Length != 3)
+            {
+                throw new ArgumentException("not a resx://ASSEMBLY/CONTAINER/NAME uri: " + uri);
+            }
+            object resource = new ResourceManager(parts[1], Assembly.Load(parts[0])).GetObject(parts[2]);
+            if (resource == null)
+            {
+                throw new MissingManifestResourceException("no resource " + uri);
+            }
+            return resource;
         }
     }
 }

@@ -55,6 +55,16 @@ namespace SoldeRa.Tests
         }
 
         [Fact]
+        public void ARelayShowsItsShippedIconElseTheBulb()
+        {
+            Relay relay = new Relay();
+            relay.icon = "on";
+            Assert.EndsWith("/on", relay.Image.Uri);
+            relay.icon = "lamp";
+            Assert.EndsWith("/bulb", relay.Image.Uri);
+        }
+
+        [Fact]
         public void LevelRepliesReachEveryDeviceTheyName()
         {
             using (MainRun run = new MainRun())

@@ -84,6 +84,7 @@ namespace SoldeRa.Config
                     // it.
                     rKey.SetValue("RunOnce", "true");
                     rKey.Flush();
+                    rKey.Close();
                 }
                 catch (Exception)
                 {
@@ -139,6 +140,7 @@ namespace SoldeRa.Config
                     AddInConfig.runonce = true;
                 }
                 
+                rKey.Close();
             }
         }
         
@@ -204,7 +206,9 @@ namespace SoldeRa.Config
                 fs = new FileStream(install_path + file_config, FileMode.CreateNew);
                 is_new_file = true;
             }
-            catch (IOException)
+            // An existing file, or a folder that can't be written to, where the overwrite fails
+            // too and the error is shown.
+            catch (Exception)
             {
                 try
                 {   
@@ -223,8 +227,9 @@ namespace SoldeRa.Config
             {
                 String xml_text = "<xml>\n";
                 xml_text += "\t<pg_ipaddr value=\"" + pg_ipaddr + "\" />\n"; 
-                xml_text += "\t<pg_username value=\"" + pg_username + "\" />\n";
-                xml_text += "\t<pg_password value=\"" + pg_password + "\" />\n";
+                // Escaped, so that a quote, ampersand or angle bracket keeps the file well-formed.
+                xml_text += "\t<pg_username value=\"" + System.Security.SecurityElement.Escape(pg_username) + "\" />\n";
+                xml_text += "\t<pg_password value=\"" + System.Security.SecurityElement.Escape(pg_password) + "\" />\n";
                 xml_text += "\t<pg_xml_port value=\"" + pg_xml_port + "\" />\n";
                 xml_text += "\t<pg_xml_timeout_secs value=\"" + pg_xml_timeout_secs + "\" />\n";
                 xml_text += "\t<pg_xml_reconnect_secs value=\"" + pg_xml_reconnect_secs + "\" />\n";

@@ -317,7 +317,6 @@ namespace SoldeRa.Widget
         {
             HVACMode ret = null;
             
-            Application.DeferredInvoke(delegate(object sender) 
             {
                 if (mode_id == 1)
                 {
@@ -340,7 +339,7 @@ namespace SoldeRa.Widget
                     ret = new HVACModeOff(this);
                 }
 
-            });
+            }
             return ret;
         }
 

@@ -46,6 +46,14 @@ namespace SoldeRa.Tests
             ui = launch();
             Assert.Equal("10.0.0.9", ui.PGIPAddr.IPAddress);
             Assert.False(ui.ReadRemoteProject.FieldData);
+
+            // A folder that can't be written to, even by root, gives the defaults and says why.
+            RegistryKey key = Registry.LocalMachine.CreateSubKey(AddInConfig.registry_path);
+            key.SetValue("InstallDir", "/sys/");
+            key.Flush();
+            ui = launch();
+            Assert.Equal("192.168.1.1", ui.PGIPAddr.IPAddress);
+            Assert.Contains("Error while opening file", environment().Dialogs[0]);
         }
 
         [Fact]
@@ -54,12 +62,14 @@ namespace SoldeRa.Tests
             folder = TestHost.install();
             ConfigUI ui = launch();
             ui.PGXMLPort.FieldData = "9000";
+            ui.PGUsername.FieldData = "Tom & \"Jerry\" <x>";
 
             ui.ButtonSaveItem.Invoke();
 
             Assert.Contains("<pg_xml_port value=\"9000\" />", configFile());
             Assert.Equal(new[] { "Configuration: Configuration saved." }, environment().Dialogs);
             Assert.True(AddInHost.Current.ApplicationContext.IsClosed);
+            Assert.Equal("Tom & \"Jerry\" <x>", launch().PGUsername.FieldData);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -55,7 +56,11 @@ namespace SoldeRa.Tests
             using (MainRun run = new MainRun())
             {
                 run.waitForAuth();
+                // A culture with a decimal comma still sends the value with a point.
+                CultureInfo culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
                 run.main.protocol.setUserSystemIOReal(3, 21.5, 1);
+                CultureInfo.CurrentCulture = culture;
                 MainRun.waitFor(() => run.gatewayReceived("cbusSetUserSystemIOReal"));
 
                 // A value shown by a system IO widget is the one the gateway stored.
@@ -65,6 +70,10 @@ namespace SoldeRa.Tests
                 run.main.widget_list.setProtocol(run.main.protocol);
                 usio.getStatus();
                 MainRun.waitFor(() => usio.Value == "21.50");
+
+                // Replies are matched by index alone, and a string value keeps its case.
+                run.main.protocol.setUserSystemIOStr(3, "Door Open", 1);
+                MainRun.waitFor(() => usio.Value == "Door Open");
             }
 
             using (MainRun run = new MainRun(password: "wrong"))

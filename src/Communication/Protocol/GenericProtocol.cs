@@ -277,9 +277,9 @@ namespace SoldeRa.Communication.Protocol
 		public void setUserSystemIOReal(int sio_index, double value, int numparams)
 		{
 			String command = "";
-			// Always two decimals, e.g. 21.456 gives "21.46" and 5 gives "5.00", using the current
-			// culture's decimal separator.
-			command = "<cbus_cmd app=\"257\" command=\"cbusSetUserSystemIOReal\" value=\"" + String.Format("{0:0.00}", value) + "\" sio_index=\"" + sio_index + "\" numparams=\"" + numparams + "\" />";
+			// Always two decimals and a point, e.g. 21.456 gives "21.46" and 5 gives "5.00", whatever
+			// the current culture.
+			command = "<cbus_cmd app=\"257\" command=\"cbusSetUserSystemIOReal\" value=\"" + String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.00}", value) + "\" sio_index=\"" + sio_index + "\" numparams=\"" + numparams + "\" />";
 			if (xmlsock_handler.socket.isConnected())
 			{
 				xmlsock_handler.socket.sendCommand(command);

@@ -47,21 +47,22 @@ namespace SoldeRa.Communication.Protocol.Handler
 		{
 			if (system_io != null) // make sure it is not null
 			{
-				data = data.ToLower();
+				// Only the command name is matched in lower case; the value keeps its case.
+				String command = data.ToLower();
 				// Real values share the int path because only that path also reads min and max.
-				if (data.IndexOf("cbusgetusersystemioint") >= 0 || data.IndexOf("cbussetusersystemioint") >= 0)
+				if (command.IndexOf("cbusgetusersystemioint") >= 0 || command.IndexOf("cbussetusersystemioint") >= 0)
 				{
 					responseGetUSIOIntValue(data);
 				}
-				else if (data.IndexOf("cbusgetusersystemiostr") >= 0 || data.IndexOf("cbussetusersystemiostr") >= 0)
+				else if (command.IndexOf("cbusgetusersystemiostr") >= 0 || command.IndexOf("cbussetusersystemiostr") >= 0)
 				{
 					responseGetUSIOValue(data);
 				}
-				else if (data.IndexOf("cbusgetusersystemiobool") >= 0 || data.IndexOf("cbussetusersystemiobool") >= 0)
+				else if (command.IndexOf("cbusgetusersystemiobool") >= 0 || command.IndexOf("cbussetusersystemiobool") >= 0)
 				{
 					responseGetUSIOValue(data);
 				}
-				else if (data.IndexOf("cbusgetusersystemioreal") >= 0 || data.IndexOf("cbussetusersystemioreal") >= 0)
+				else if (command.IndexOf("cbusgetusersystemioreal") >= 0 || command.IndexOf("cbussetusersystemioreal") >= 0)
 				{
 					responseGetUSIOIntValue(data);
 				}
@@ -109,13 +110,13 @@ namespace SoldeRa.Communication.Protocol.Handler
 						// stays.
 						try
 						{
-							((SoldeRa.Widget.SystemIOReal)usio).val_min = Double.Parse(min_str);
+							((SoldeRa.Widget.SystemIOReal)usio).val_min = Double.Parse(min_str, System.Globalization.CultureInfo.InvariantCulture);
 						}
 						catch (Exception e) 
 						{ }
 						try
 						{
-							((SoldeRa.Widget.SystemIOReal)usio).val_max = Double.Parse(max_str);
+							((SoldeRa.Widget.SystemIOReal)usio).val_max = Double.Parse(max_str, System.Globalization.CultureInfo.InvariantCulture);
 						}
 						catch (Exception e)
 						{ }

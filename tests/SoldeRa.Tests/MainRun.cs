@@ -1,18 +1,21 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using Gateway;
 using Microsoft.MediaCenter.Hosting;
 using SoldeRa.Config;
 using SoldeRa.Markup;
+using SoldeRa.Utilities;
 using Xunit;
 
 namespace SoldeRa.Tests
 {
     /// <summary>
     /// The main add-in started as the host starts it, against the stand-in gateway on 127.0.0.1
-    /// with its sample project. The installer's part writes the config file.
+    /// with its sample project. The installer's part writes the config file, and the local
+    /// project file when one is given.
     /// </summary>
     public class MainRun : IDisposable
     {
@@ -22,9 +25,13 @@ namespace SoldeRa.Tests
         public GatewayServer gateway;
         public LaunchMain main;
 
-        public MainRun(bool remote_project = true, string password = "admin", int keepalive_secs = 1, int timeout_secs = 30)
+        public MainRun(bool remote_project = true, string password = "admin", int keepalive_secs = 1, int timeout_secs = 30, string project = null)
         {
             folder = TestHost.install();
+            if (project != null)
+            {
+                File.WriteAllText(folder + AddInConfig.file_project, project);
+            }
             int port = next_port++;
             File.WriteAllText(folder + AddInConfig.file_config, "<xml><pg_ipaddr value=\"127.0.0.1\" />"
                 + "<pg_password value=\"" + password + "\" /><pg_xml_port value=\"" + port + "\" />"
@@ -76,6 +83,16 @@ namespace SoldeRa.Tests
                 Thread.Sleep(20);
             }
             Assert.True(condition());
+        }
+
+        /// <summary>
+        /// A click that comes while the device's previous click is still being sent is dropped, as
+        /// the program means it; this waits until the click worker, the field named, has ended.
+        /// </summary>
+        public static void waitForClickSent(object device, Type declaring_type, string worker_field)
+        {
+            ThreadWorker worker = (ThreadWorker)declaring_type.GetField(worker_field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(device);
+            waitFor(() => !worker.isRunning());
         }
 
         public void Dispose()

@@ -39,9 +39,8 @@ namespace SoldeRa.Tests
         [Fact]
         public void LocalProjectIsReadWhenNotReadRemotely()
         {
-            using (MainRun run = new MainRun(remote_project: false))
+            using (MainRun run = new MainRun(remote_project: false, project: "<Locations><Location id=\"4\" Name=\"Garage\" /></Locations>"))
             {
-                File.WriteAllText(run.folder + AddInConfig.file_project, "<Locations><Location id=\"4\" Name=\"Garage\" /></Locations>");
                 CategoryItem locations = run.page<CategoryItem>("Locations");
 
                 MainRun.waitFor(() => locations.ArrayMenu.Count == 1);
@@ -130,7 +129,8 @@ namespace SoldeRa.Tests
                 CommStatus comm_status = run.page<CommStatus>("CommStatus");
                 XMLTimeHandler time = run.page<XMLTimeHandler>("Time");
 
-                MainRun.waitFor(() => comm_status.GotKeepAlive);
+                // The keep-alive shows the link before it shows the time.
+                MainRun.waitFor(() => comm_status.GotKeepAlive && time.Time.Length > 0);
                 Assert.Matches(new Regex("^[0-2][0-9]:[0-5][0-9]$"), time.Time);
                 Assert.False(comm_status.IsCBusNotConnected);
             }

@@ -40,6 +40,7 @@ namespace SoldeRa.Tests
 
                 relay.Invoke();
                 MainRun.waitFor(() => relay.IsActive);
+                MainRun.waitForClickSent(relay, typeof(BasicRelay), "worker_setlevel");
                 relay.Invoke();
                 MainRun.waitFor(() => !relay.IsActive);
 
@@ -111,6 +112,7 @@ namespace SoldeRa.Tests
                 timer.duration = 8;
                 timer.Invoke();
                 MainRun.waitFor(() => timer.IsTimerRunning && timer.level == 255);
+                MainRun.waitForClickSent(timer, typeof(BasicRelay), "worker_setlevel");
                 Stopwatch watch = Stopwatch.StartNew();
                 timer.Invoke();
                 MainRun.waitFor(() => !timer.IsTimerRunning && timer.level == 0);
@@ -192,6 +194,7 @@ namespace SoldeRa.Tests
 
                 device.Invoke();
                 MainRun.waitFor(() => device.IsPowerOn);
+                MainRun.waitForClickSent(device, typeof(HVACDevice), "worker");
                 device.Invoke();
                 MainRun.waitFor(() => !device.IsPowerOn);
             }

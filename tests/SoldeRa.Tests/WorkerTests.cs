@@ -49,10 +49,9 @@ namespace SoldeRa.Tests
             CountingWorker worker = new CountingWorker(true, 0, 0);
             worker.startWorker();
             Assert.True(worker.ended.WaitOne(5000));
-            Thread.Sleep(50);
+            MainRun.waitFor(() => !worker.isRunning());
 
             Assert.Equal(new[] { 1, 1, 1 }, new[] { worker.started, worker.runs, worker.stopped });
-            Assert.False(worker.isRunning());
         }
 
         [Fact]

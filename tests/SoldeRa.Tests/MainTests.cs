@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading;
 using SoldeRa.Communication;
 using SoldeRa.Communication.Protocol;
-using SoldeRa.Config;
 using SoldeRa.Markup;
 using SoldeRa.Widget;
 using Xunit;

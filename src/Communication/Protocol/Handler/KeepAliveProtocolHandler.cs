@@ -116,14 +116,14 @@ namespace SoldeRa.Communication.Protocol.Handler
 			private XMLSocketHandler xmlsock_handler;
 			private bool reconnect;
 
-			private KeepAliveProtocolHandler kkk;
+			private KeepAliveProtocolHandler keepalive_handler;
 
 			private Object lock_obj = new Object();
 
-			public KeepAliveMonitor(KeepAliveProtocolHandler kkk, XMLSocketHandler xmlsock_handler)
+			public KeepAliveMonitor(KeepAliveProtocolHandler keepalive_handler, XMLSocketHandler xmlsock_handler)
 				: base(false)
 			{
-				this.kkk = kkk;
+				this.keepalive_handler = keepalive_handler;
 				this.xmlsock_handler = xmlsock_handler;
 				// The config is in seconds and isleep in milliseconds, e.g. 30 gives 30000.
 				this.isleep = this.xmlsock_handler.conf.pg_xml_timeout_secs * 1000; // milliseconds
@@ -145,7 +145,7 @@ namespace SoldeRa.Communication.Protocol.Handler
 			}
 			public override void threadStopped()
 			{
-				kkk.handler_monitorstop(null);
+				keepalive_handler.handler_monitorstop(null);
 			}
 			/// <summary>
 			/// Each run arms reconnect at its end, and any keep-alive disarms it. A run that finds
@@ -154,7 +154,7 @@ namespace SoldeRa.Communication.Protocol.Handler
 			/// </summary>
 			public override void run()
 			{
-				kkk.handler_monitorrunning(null);
+				keepalive_handler.handler_monitorrunning(null);
 				// After a stop request this returns before touching the connection or rearming.
 				if (stop)
 				{
@@ -164,7 +164,7 @@ namespace SoldeRa.Communication.Protocol.Handler
 				if (!stop && this.reconnect)
 				{
 					xmlsock_handler.conn_daemon.startWorker();
-					kkk.handler_reconnect(null);
+					keepalive_handler.handler_reconnect(null);
 				}
 				lock (lock_obj)
 				{

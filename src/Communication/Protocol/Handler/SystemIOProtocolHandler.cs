@@ -75,12 +75,12 @@ namespace SoldeRa.Communication.Protocol.Handler
 			if (sio_index_str != null)
 			{
 				// A non-numeric sio_index throws out of this method.
-				int since_index = Int32.Parse(sio_index_str);
+				int sio_index = Int32.Parse(sio_index_str);
 				for (int i = 0; i < system_io.ArrayContent.Count; i++)
 				{
 					SoldeRa.Widget.BasicSystemIO usio = (SoldeRa.Widget.BasicSystemIO)system_io.ArrayContent[i];
 					// Every widget with this index is updated, not only the first.
-					if (usio.usio_var == since_index)
+					if (usio.usio_var == sio_index)
 					{
 						usio.setValue(val_str);
 					}
@@ -96,15 +96,15 @@ namespace SoldeRa.Communication.Protocol.Handler
 			String max_str = getPropValue(data, "max=");
 			if (sio_index_str != null)
 			{
-				int since_index = Int32.Parse(sio_index_str);
+				int sio_index = Int32.Parse(sio_index_str);
 				for (int i = 0; i < system_io.ArrayContent.Count; i++)
 				{
 					SoldeRa.Widget.BasicSystemIO usio = (SoldeRa.Widget.BasicSystemIO)system_io.ArrayContent[i];
-					if (usio.usio_var == since_index)
+					if (usio.usio_var == sio_index)
 					{
 						usio.setValue(val_str);
 					}
-					if (usio.usio_var == since_index && system_io.ArrayContent[i] is SoldeRa.Widget.SystemIOReal)
+					if (usio.usio_var == sio_index && system_io.ArrayContent[i] is SoldeRa.Widget.SystemIOReal)
 					{
 						// A missing or non-numeric min or max is ignored and the previous bound
 						// stays.
@@ -112,13 +112,13 @@ namespace SoldeRa.Communication.Protocol.Handler
 						{
 							((SoldeRa.Widget.SystemIOReal)usio).val_min = Double.Parse(min_str, System.Globalization.CultureInfo.InvariantCulture);
 						}
-						catch (Exception e) 
+						catch (Exception) 
 						{ }
 						try
 						{
 							((SoldeRa.Widget.SystemIOReal)usio).val_max = Double.Parse(max_str, System.Globalization.CultureInfo.InvariantCulture);
 						}
-						catch (Exception e)
+						catch (Exception)
 						{ }
 					}
 				}

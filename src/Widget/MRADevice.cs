@@ -31,7 +31,7 @@ namespace SoldeRa.Widget
         //application number
         private int app_no;
 
-        //group address
+        //network no
         private int network;
 
         //device's properties
@@ -82,7 +82,7 @@ namespace SoldeRa.Widget
                 this.app_no = value;
                 mra_volume.app_no = this.app_no;
                 mra_bass.app_no = this.app_no;
-                mra_treble.app_no = this.app_no; ;
+                mra_treble.app_no = this.app_no;
                 mrasource_group.app_no = app_no;
             }
 

@@ -23,7 +23,7 @@ namespace SoldeRa.Widget
         /// </summary>
         public MRAProperty() : base()
         {
-            worker_dimming = new WorkerSetLevel(new WorkerDimmming(this));
+            worker_dimming = new WorkerSetLevel(new WorkerDimming(this));
         }
 
         /// <summary>
@@ -90,10 +90,10 @@ namespace SoldeRa.Widget
 
         //--- function ---//
 
-        private class WorkerDimmming : InterfaceSetLevel
+        private class WorkerDimming : InterfaceSetLevel
         {
             private MRAProperty mraproperty;
-            public WorkerDimmming(MRAProperty mraproperty)
+            public WorkerDimming(MRAProperty mraproperty)
             {
                 this.mraproperty = mraproperty;
             }

@@ -29,7 +29,7 @@ namespace SoldeRa.Widget
         private GenericProtocol protocol;
 
         //list of MRA source
-        private Microsoft.MediaCenter.UI.ArrayListDataSet arr_mrasources = new ArrayListDataSet();
+        private ArrayListDataSet arr_mrasources = new ArrayListDataSet();
 
         /// <summary>
         /// Constructor
@@ -93,14 +93,14 @@ namespace SoldeRa.Widget
             // unselected.
             for (int loop = 0; loop < arr_mrasources.Count; ++loop)
             {
-                MRASource mgt_model = (MRASource)arr_mrasources[loop];
-                if (mgt_model.Level == new_level)
+                MRASource source = (MRASource)arr_mrasources[loop];
+                if (source.Level == new_level)
                 {
-                    mgt_model.IsSelected = true;
+                    source.IsSelected = true;
                 }
                 else
                 {
-                    mgt_model.IsSelected = false;
+                    source.IsSelected = false;
                 }
             }
 
@@ -123,16 +123,16 @@ namespace SoldeRa.Widget
                 // level give "A,B"; no selection gives an empty string.
                 for (int loop = 0; loop < arr_mrasources.Count; ++loop)
                 {
-                    MRASource mgt_model = (MRASource)arr_mrasources[loop];
-                    if (mgt_model.IsSelected)
+                    MRASource source = (MRASource)arr_mrasources[loop];
+                    if (source.IsSelected)
                     {
                         if (return_label.Length <= 0)
                         {
-                            return_label = mgt_model.Label;
+                            return_label = source.Label;
                         }
                         else
                         {
-                            return_label = return_label + "," + mgt_model.Label;
+                            return_label = return_label + "," + source.Label;
                         }
                     }
                 }
@@ -151,7 +151,7 @@ namespace SoldeRa.Widget
             protocol.setLevel(app_no, network, group_address, level, 0);
         }
 
-        //get model data --- for magepage ui binding ---//
+        //get model data --- for main page ui binding ---//
         public ArrayListDataSet ArrayMRASource
         {
             get { return arr_mrasources; }

@@ -251,7 +251,7 @@ namespace SoldeRa.Config
                 
                 xml_text += "</xml>";
 
-                StreamWriter sw = new StreamWriter((Stream) fs);
+                StreamWriter sw = new StreamWriter(fs);
                 sw.Write(xml_text);
                 sw.Flush();
                 // Closing the writer also closes fs.
@@ -287,9 +287,9 @@ namespace SoldeRa.Config
 
             string url = "http://" + this.pg_ipaddr + "/lorsalix/resources/projectorkey.xml";
 
-            string star_xml_txt = http_request.requestPage(out response, url, this.pg_username, this.pg_password);
+            string key_xml_txt = http_request.requestPage(out response, url, this.pg_username, this.pg_password);
 
-            ret = getPropValue(star_xml_txt, "value");
+            ret = getPropValue(key_xml_txt, "value");
 
             if (response == HttpRequest.Responses.Success)
             {

@@ -6,7 +6,6 @@ namespace SoldeRa.Widget
     using SoldeRa.Utilities;
     using Microsoft.MediaCenter.UI;
     using System;
-    using System.Runtime.CompilerServices;
 
     /// <summary>
     /// Widget that holds the air-conditioning devices and passes the shared protocol to each of

@@ -6,7 +6,6 @@ namespace SoldeRa.Widget
     using Microsoft.MediaCenter.UI;
     using System;
     using System.Collections.Generic;
-    using System.Runtime.CompilerServices;
 
     /// <summary>
     /// Power button for one zone group on one network. lst_zones always starts with a base zone at
@@ -167,12 +166,12 @@ namespace SoldeRa.Widget
 
             if (raw_value >= 32768)
             {
-                ret = Convert.ToInt32((((~raw_value & 0xFFFF) + 1) / (double)32768) * fanspeed_max);
+                ret = Convert.ToInt32((((~raw_value & 0xFFFF) + 1) / 32768.0) * fanspeed_max);
                 ret *= -1;
             }
             else
             {
-                ret = Convert.ToInt32((raw_value / (double)32767) * fanspeed_max);
+                ret = Convert.ToInt32((raw_value / 32767.0) * fanspeed_max);
             }
 
             return ret;
@@ -316,29 +315,26 @@ namespace SoldeRa.Widget
         public HVACMode createMode(int mode_id)
         {
             HVACMode ret = null;
-            
-            {
-                if (mode_id == 1)
-                {
-                    ret = new HVACModeTemperature(this, 1, "Heat", "heat");
-                }
-                else if (mode_id == 2)
-                {
-                    ret = new HVACModeTemperature(this, 2, "Cool", "cool");
-                }
-                else if (mode_id == 3)
-                {
-                    ret = new HVACModeTemperature(this, 3, "HeatCool", "heatcool");
-                }
-                else if (mode_id == 4)
-                {
-                    ret = new HVACModeFan(this, 4, "Ventilation");
-                }
-                else
-                {
-                    ret = new HVACModeOff(this);
-                }
 
+            if (mode_id == 1)
+            {
+                ret = new HVACModeTemperature(this, 1, "Heat", "heat");
+            }
+            else if (mode_id == 2)
+            {
+                ret = new HVACModeTemperature(this, 2, "Cool", "cool");
+            }
+            else if (mode_id == 3)
+            {
+                ret = new HVACModeTemperature(this, 3, "HeatCool", "heatcool");
+            }
+            else if (mode_id == 4)
+            {
+                ret = new HVACModeFan(this, 4, "Ventilation");
+            }
+            else
+            {
+                ret = new HVACModeOff(this);
             }
             return ret;
         }

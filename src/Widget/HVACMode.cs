@@ -5,7 +5,6 @@ namespace SoldeRa.Widget
     using Microsoft.MediaCenter.UI;
     using System;
     using System.Collections.Generic;
-    using System.Runtime.CompilerServices;
 
     /// <summary>
     /// Mode button: clicking sends this mode to the device's active zones. Setpoint steps resend

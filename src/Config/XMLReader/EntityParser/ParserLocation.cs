@@ -55,9 +55,9 @@ namespace SoldeRa.Config.XMLReader.EntityParser
               {
                   LocationMenu temp_location = new LocationMenu(id, name);
                   // Nested status option
-                  ((ListDataSet)temp_location.ArraySub).Add(new SubItem(-1, ""));
+                  temp_location.ArraySub.Add(new SubItem(-1, ""));
                   // Add Location menu object to the Locations Category
-                  ((ListDataSet)locations.ArrayMenu).Add(temp_location);
+                  locations.ArrayMenu.Add(temp_location);
               });
         }
     }

@@ -135,13 +135,12 @@ namespace SoldeRa.Communication.Protocol
 			// [1, 16] gives numaddresses="2" addresses="0x1,0x10".
 			if (len_list > 0)
 			{
-				String command = "";
 				String zone_groups = intToHex(list_zone_group[0]);
 				for (int i = 1; i < len_list; i++)
 				{
 					zone_groups = zone_groups + "," + intToHex(list_zone_group[i]);
 				}
-				command = "<cbus_cmd app=\"0xac\" command=\"cbusAirConRefresh\" numaddresses=\"" + len_list + "\" network=\"" + network + "\" addresses=\"" + zone_groups + "\" />";
+				String command = "<cbus_cmd app=\"0xac\" command=\"cbusAirConRefresh\" numaddresses=\"" + len_list + "\" network=\"" + network + "\" addresses=\"" + zone_groups + "\" />";
 				if (xmlsock_handler.socket.isConnected())
 				{
 					xmlsock_handler.socket.sendCommand(command);
@@ -150,10 +149,9 @@ namespace SoldeRa.Communication.Protocol
 		}
 		public void setHVACMode(int network, int zone_group, int zone_list, int hvac_mode, int hvac_type, int temp, int flags, int fan_mode, int fan_speed)
 		{
-			String command = "";
 			// Every field is decimal here, zone_group included, while refreshAirCon sends zone
 			// groups in hex.
-			command = "<cbus_cmd app=\"0xac\" command=\"cbusSetHVACMode\" network=\"" + network + "\" zone_group=\"" + zone_group + "\" zone_list=\"" + zone_list + "\" hvac_mode=\"" + hvac_mode + "\" hvac_type=\"" + hvac_type + "\" temp=\"" + temp + "\" flags=\"" + flags + "\" fan_mode=\"" + fan_mode + "\" fan_speed=\"" + fan_speed + "\" />";
+			String command = "<cbus_cmd app=\"0xac\" command=\"cbusSetHVACMode\" network=\"" + network + "\" zone_group=\"" + zone_group + "\" zone_list=\"" + zone_list + "\" hvac_mode=\"" + hvac_mode + "\" hvac_type=\"" + hvac_type + "\" temp=\"" + temp + "\" flags=\"" + flags + "\" fan_mode=\"" + fan_mode + "\" fan_speed=\"" + fan_speed + "\" />";
 			if (xmlsock_handler.socket.isConnected())
 			{
 				xmlsock_handler.socket.sendCommand(command);
@@ -161,8 +159,7 @@ namespace SoldeRa.Communication.Protocol
 		}
 		public void setZoneGroup(int network, int zone_group, int status)
 		{
-			String command = "";
-			command = "<cbus_cmd app=\"0xac\" command=\"cbusSetZoneGroup\" network=\"" + network + "\" zone_group=\"" + zone_group + "\" status=\"" + status + "\" />";
+			String command = "<cbus_cmd app=\"0xac\" command=\"cbusSetZoneGroup\" network=\"" + network + "\" zone_group=\"" + zone_group + "\" status=\"" + status + "\" />";
 			if (xmlsock_handler.socket.isConnected())
 			{
 				xmlsock_handler.socket.sendCommand(command);
@@ -171,8 +168,7 @@ namespace SoldeRa.Communication.Protocol
         // Security
 		public void getSecurityArmedStatus()
 		{
-			String command = "";
-			command = "<cbus_cmd app=\"0xd0\" command=\"cbusSecGetArmedStatus\" />";
+			String command = "<cbus_cmd app=\"0xd0\" command=\"cbusSecGetArmedStatus\" />";
 			if (xmlsock_handler.socket.isConnected())
 			{
 				xmlsock_handler.socket.sendCommand(command);
@@ -180,9 +176,8 @@ namespace SoldeRa.Communication.Protocol
 		}
 		public void getSecurityStatuses()
 		{
-			String command = "";
 			// Status types 0 to 9 are requested, so numaddresses stays 10 to match that list.
-			command = "<cbus_cmd app=\"0xd0\" command=\"cbusSecGetStatuses\" numaddresses=\"10\" status_type=\"0x0,0x1,0x2,0x3,0x4,0x5,0x6,0x7,0x8,0x9\" />";
+			String command = "<cbus_cmd app=\"0xd0\" command=\"cbusSecGetStatuses\" numaddresses=\"10\" status_type=\"0x0,0x1,0x2,0x3,0x4,0x5,0x6,0x7,0x8,0x9\" />";
 			if (xmlsock_handler.socket.isConnected())
 			{
 				xmlsock_handler.socket.sendCommand(command);
@@ -193,7 +188,6 @@ namespace SoldeRa.Communication.Protocol
 			int len_list = list_zones.Count;
 			if (len_list > 0)
 			{
-				String command = "";
 				String zones = intToHex(list_zones[0]);
 				for (int i = 1; i < len_list; i++)
 				{
@@ -201,7 +195,7 @@ namespace SoldeRa.Communication.Protocol
 				}
 				// Same pattern as refreshAirCon: zone numbers in hex, with numaddresses equal to
 				// the list length.
-				command = "<cbus_cmd app=\"0xd0\" command=\"cbusSecGetZoneStates\" numaddresses=\"" + len_list + "\" zone_number=\"" + zones + "\" />";
+				String command = "<cbus_cmd app=\"0xd0\" command=\"cbusSecGetZoneStates\" numaddresses=\"" + len_list + "\" zone_number=\"" + zones + "\" />";
 				if (xmlsock_handler.socket.isConnected())
 				{
 					xmlsock_handler.socket.sendCommand(command);
@@ -210,10 +204,9 @@ namespace SoldeRa.Communication.Protocol
 		}
 		public void emulateSecurityKeypad(int network, String keypad_char)
 		{
-			String command = "";
 			// keypad_char is inserted without XML escaping, so a quote or ampersand would break
 			// the attribute.
-			command = "<cbus_cmd app=\"0xd0\" command=\"cbusSecEmulateKeypad\" network=\"" + network
+			String command = "<cbus_cmd app=\"0xd0\" command=\"cbusSecEmulateKeypad\" network=\"" + network
 				+ "\" key=\"" + keypad_char
 				+ "\" />";
 			if (xmlsock_handler.socket.isConnected())
@@ -223,9 +216,8 @@ namespace SoldeRa.Communication.Protocol
 		}
 		public void armSecuritySystem(int network, String arm_mode)
 		{
-			String command = "";
 			// arm_mode is inserted without escaping, like keypad_char.
-			command = "<cbus_cmd app=\"0xd0\" command=\"cbusSecArmSystem\" network=\"" + network
+			String command = "<cbus_cmd app=\"0xd0\" command=\"cbusSecArmSystem\" network=\"" + network
 				+ "\" arm_mode=\"" + arm_mode
 				+ "\" />";
 			if (xmlsock_handler.socket.isConnected())
@@ -236,10 +228,9 @@ namespace SoldeRa.Communication.Protocol
 		// SystemIO
 		public void setUserSystemIOInt(int sio_index, int value, int numparams)
 		{
-			String command = "";
 			// System IO uses app "257" in decimal, and SystemIOProtocolHandler matches replies on
 			// "0x101", the same number.
-			command = "<cbus_cmd app=\"257\" command=\"cbusSetUserSystemIOInt\" value=\"" + value + "\" sio_index=\"" + sio_index + "\" numparams=\"" + numparams + "\" />";
+			String command = "<cbus_cmd app=\"257\" command=\"cbusSetUserSystemIOInt\" value=\"" + value + "\" sio_index=\"" + sio_index + "\" numparams=\"" + numparams + "\" />";
 			if (xmlsock_handler.socket.isConnected())
 			{
 				xmlsock_handler.socket.sendCommand(command);
@@ -247,8 +238,7 @@ namespace SoldeRa.Communication.Protocol
 		}
 		public void getUserSystemIOInt(int sio_index, int numparams)
 		{
-			String command = "";
-			command = "<cbus_cmd app=\"257\" command=\"cbusGetUserSystemIOInt\" sio_index=\"" + sio_index + "\" numparams=\"" + numparams + "\" />";
+			String command = "<cbus_cmd app=\"257\" command=\"cbusGetUserSystemIOInt\" sio_index=\"" + sio_index + "\" numparams=\"" + numparams + "\" />";
 			if (xmlsock_handler.socket.isConnected())
 			{
 				xmlsock_handler.socket.sendCommand(command);
@@ -256,10 +246,9 @@ namespace SoldeRa.Communication.Protocol
 		}
 		public void setUserSystemIOStr(int sio_index, string value,int numparams)
 		{
-			String command = "";
 			// The string value is XML-escaped, but the int, bool and real setters need no
 			// escaping.
-			command = "<cbus_cmd app=\"257\" command=\"cbusSetUserSystemIOStr\" value=\"" + System.Security.SecurityElement.Escape(value) + "\" sio_index=\"" + sio_index + "\" numparams=\""+numparams+"\" />";
+			String command = "<cbus_cmd app=\"257\" command=\"cbusSetUserSystemIOStr\" value=\"" + System.Security.SecurityElement.Escape(value) + "\" sio_index=\"" + sio_index + "\" numparams=\""+numparams+"\" />";
 			if (xmlsock_handler.socket.isConnected())
 			{
 				xmlsock_handler.socket.sendCommand(command);
@@ -267,8 +256,7 @@ namespace SoldeRa.Communication.Protocol
 		}
 		public void getUserSystemIOStr(int sio_index,int numparams)
 		{
-			String command = "";
-			command = "<cbus_cmd app=\"257\" command=\"cbusGetUserSystemIOStr\" sio_index=\"" + sio_index + "\" numparams=\"" + numparams + "\" />";
+			String command = "<cbus_cmd app=\"257\" command=\"cbusGetUserSystemIOStr\" sio_index=\"" + sio_index + "\" numparams=\"" + numparams + "\" />";
 			if (xmlsock_handler.socket.isConnected())
 			{
 				xmlsock_handler.socket.sendCommand(command);
@@ -276,10 +264,9 @@ namespace SoldeRa.Communication.Protocol
 		}
 		public void setUserSystemIOReal(int sio_index, double value, int numparams)
 		{
-			String command = "";
 			// Always two decimals and a point, e.g. 21.456 gives "21.46" and 5 gives "5.00", whatever
 			// the current culture.
-			command = "<cbus_cmd app=\"257\" command=\"cbusSetUserSystemIOReal\" value=\"" + String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.00}", value) + "\" sio_index=\"" + sio_index + "\" numparams=\"" + numparams + "\" />";
+			String command = "<cbus_cmd app=\"257\" command=\"cbusSetUserSystemIOReal\" value=\"" + String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.00}", value) + "\" sio_index=\"" + sio_index + "\" numparams=\"" + numparams + "\" />";
 			if (xmlsock_handler.socket.isConnected())
 			{
 				xmlsock_handler.socket.sendCommand(command);
@@ -287,8 +274,7 @@ namespace SoldeRa.Communication.Protocol
 		}
 		public void getUserSystemIOReal(int sio_index,int numparams)
 		{
-			String command = "";
-			command = "<cbus_cmd app=\"257\" command=\"cbusGetUserSystemIOReal\" sio_index=\"" + sio_index + "\" numparams=\"" + numparams + "\" />";
+			String command = "<cbus_cmd app=\"257\" command=\"cbusGetUserSystemIOReal\" sio_index=\"" + sio_index + "\" numparams=\"" + numparams + "\" />";
 			if (xmlsock_handler.socket.isConnected())
 			{
 				xmlsock_handler.socket.sendCommand(command);
@@ -302,8 +288,7 @@ namespace SoldeRa.Communication.Protocol
 			{
 				val = 1;
 			}
-			String command = "";
-			command = "<cbus_cmd app=\"257\" command=\"cbusSetUserSystemIOBool\" value=\"" + val + "\" sio_index=\"" + sio_index + "\" numparams=\""+numparams+"\" />";
+			String command = "<cbus_cmd app=\"257\" command=\"cbusSetUserSystemIOBool\" value=\"" + val + "\" sio_index=\"" + sio_index + "\" numparams=\""+numparams+"\" />";
 			if (xmlsock_handler.socket.isConnected())
 			{
 				xmlsock_handler.socket.sendCommand(command);
@@ -311,8 +296,7 @@ namespace SoldeRa.Communication.Protocol
 		}
 		public void getUserSystemIOBool(int sio_index,int numparams)
 		{
-			String command = "";
-			command = "<cbus_cmd app=\"257\" command=\"cbusGetUserSystemIOBool\" sio_index=\"" + sio_index + "\" numparams=\"" + numparams + "\" />";
+			String command = "<cbus_cmd app=\"257\" command=\"cbusGetUserSystemIOBool\" sio_index=\"" + sio_index + "\" numparams=\"" + numparams + "\" />";
 			if (xmlsock_handler.socket.isConnected())
 			{
 				xmlsock_handler.socket.sendCommand(command);

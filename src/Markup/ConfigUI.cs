@@ -144,7 +144,7 @@ namespace SoldeRa.Markup
             {
                 return Int32.Parse(value);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return -1;
             }

@@ -68,16 +68,15 @@ namespace SoldeRa.Widget
                 // A running animation is stopped first. A new level then restarts from wherever
                 // level_percent currently is, not from the old target.
                 stopWorker();//stop worker
-                double ramp_rate = 0;
                 percent_target = CBusFormula.levelToPercent(new_level);
 
                 //calculate the sleep interval
-                ramp_rate = CBusFormula.getRampRateSecs(ramp) * 1000; //ramp rate in mini seconds
+                double ramp_rate = CBusFormula.getRampRateSecs(ramp) * 1000; //ramp rate in milliseconds
                 // A zero sleep means no ramp, and run jumps straight to the target.
                 isleep = 0;
                 if (ramp_rate > 0)
                 {
-                    isleep = (int)((ramp_rate / 100 * dimmer_switch.increment_percent)); //devided into steps
+                    isleep = (int)(ramp_rate / 100 * dimmer_switch.increment_percent); //divided into steps
                 }
 
                 startWorker();//start worker

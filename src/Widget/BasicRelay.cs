@@ -92,7 +92,7 @@ namespace SoldeRa.Widget
                     {
                         return new Image("resx://SoldeRa/SoldeRa.Resources/" + icon);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                     }
                 }

@@ -142,7 +142,7 @@ namespace SoldeRa.Widget
                         // swallowed.
                         Thread.Sleep(timer.duration * 1000);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                     }
                 }

@@ -90,7 +90,7 @@ namespace SoldeRa.Widget
         /// <summary>
         /// For example, 212 °F gives 100.
         /// </summary>
-        public double getCelcius(double fahrenheit)
+        public double getCelsius(double fahrenheit)
         {
             return ((fahrenheit - 32) * 5) / 9;
         }
@@ -98,9 +98,9 @@ namespace SoldeRa.Widget
         /// <summary>
         /// For example, 22 °C gives 71.6.
         /// </summary>
-        public double getFahrenheit(double celcius)
+        public double getFahrenheit(double celsius)
         {
-            return (celcius * 9) / 5 + 32;
+            return (celsius * 9) / 5 + 32;
         }
 
         /// <summary>
